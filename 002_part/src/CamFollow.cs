@@ -2,6 +2,9 @@ using UnityEngine;
 
 [System.Serializable]
 public partial class CamFollow : MonoBehaviour {
+	public GameObject Target;
+	public double Distance;
+	public double Speed;
 	
 	public void Start () {
 
