@@ -9,12 +9,13 @@ using UnityEngine;
 
 public static class Host
 {
+    const string Usage = "commands: look, click X Y, hold X Y N, key NAME, wait N";
     static int s_iLogSeen;
 
     public static void Main()
     {
         Start();
-        Console.WriteLine("commands: look, click X Y, hold X Y N, key NAME, wait N");
+        Console.WriteLine(Usage);
         string line;
         while (!Engine.Quitting && (line = Console.ReadLine()) != null)
             Console.Write(Do(line));
@@ -45,7 +46,7 @@ public static class Host
                 Frames(1);
                 break;
             case "wait": Frames(n[0]); break;
-            default: text.AppendLine("commands: look, click X Y, hold X Y N, key NAME, wait N"); break;
+            default: text.AppendLine(Usage); break;
         }
         foreach (var entry in Engine.Log.Skip(s_iLogSeen))
             text.AppendLine(entry);
@@ -159,6 +160,7 @@ public static class Host
         controls.SheepObj = sheep;
         controls.HitSheep = Clip("HitSheep");
         controls.HitWolf = Clip("HitWolf");
+        controls.HittingSound = Clip("Hitting");
         controls.SnedigMusik = Clip("SnedigMusik", 60);
         controls.HappyMusik = Clip("HappyMusik", 60);
 
@@ -190,6 +192,8 @@ public static class Host
         end.NumRequiredSheep = 3;
         end.SheepTex = Texture("SheepIcon");
         end.MissingSheepTex = Texture("MissingSheepIcon");
+        end.SignWinTex = Texture("SignWin");
+        end.SignGameOverTex = Texture("SignGameOver");
         end.CollectSheep = Clip("CollectSheep");
         end.WinLevel = Clip("WinLevel", 5);
         end.GameOver = Clip("GameOver", 5);
