@@ -42,7 +42,6 @@ namespace UnityEngine
             s_iFrame = 0;
             Random.s_Generator = new System.Random(1);
             Log.Clear();
-            Gui.Clear();
             KeysHeld.Clear();
             s_KeysWereHeld.Clear();
             MouseHeld = Quitting = false;

@@ -63,7 +63,7 @@ namespace UnityEngine
                     float from = ray.origin[i], step = ray.direction[i];
                     if (MathF.Abs(step) < 1e-6f)
                     {
-                        if (from < box.min[i] || from > box.max[i]) near = float.MaxValue;
+                        if (from < box.min[i] || from > box.max[i]) far = -1;
                         continue;
                     }
                     float t1 = (box.min[i] - from) / step, t2 = (box.max[i] - from) / step;
