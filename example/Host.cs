@@ -43,7 +43,7 @@ public static class Host
                 Engine.KeysHeld.Add(word[1]);
                 Frames(1);
                 Engine.KeysHeld.Remove(word[1]);
-                Frames(1);
+                Frames(2); // the release, then the step that acts on it
                 break;
             case "wait": Frames(n[0]); break;
             default: text.AppendLine(Usage); break;
@@ -54,13 +54,15 @@ public static class Host
         return text.ToString();
     }
 
-    // X and Y count from the top left, as the GUI lines print them.
+    // X and Y count from the top left, as the GUI lines print them. The game acts on a press at
+    // the next physics step, so a frame with the button up follows.
     static void Mouse(int x, int y, int frames)
     {
         Engine.Mouse = new Vector3(x, Screen.height - y, 0);
         Engine.MouseHeld = true;
         Frames(frames);
         Engine.MouseHeld = false;
+        Frames(1);
     }
 
     static void Frames(int count)

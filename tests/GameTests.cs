@@ -68,6 +68,17 @@ public class GameTests
         Assert.False(sheep);
         Assert.Equal(1, Count("HitWolfEffect(Clone)"));
 
+        // A click in a frame that runs no physics step still strikes at the next step.
+        sheep = Sheep(false)[0];
+        Near(sheep, Player.transform.position, -2, 0);
+        var (x, y) = Host.Pixel(sheep.transform.position);
+        Engine.Mouse = new Vector3(x, Screen.height - y, 0);
+        Engine.MouseHeld = true;
+        Engine.Frame(0);
+        Engine.MouseHeld = false;
+        Engine.Frame();
+        Assert.False(sheep);
+
         var wolf = Sheep(true)[0];
         Near(wolf, Player.transform.position, 0, 2);
         var log = Click(wolf);
@@ -86,6 +97,15 @@ public class GameTests
         Host.Do("key escape");
         Assert.Equal(0, Application.loadedLevel);
         Assert.NotNull(GameObject.Find("Menu"));
+
+        // A release in a frame that runs no physics step is not lost either.
+        Level3();
+        Engine.KeysHeld.Add("escape");
+        Engine.Frame();
+        Engine.KeysHeld.Remove("escape");
+        Engine.Frame(0);
+        Engine.Frame();
+        Assert.Equal(0, Application.loadedLevel);
     }
 
     [Fact]

@@ -22,6 +22,12 @@ public class PlayerControl : MonoBehaviour {
     /// </summary>
     private float m_fSpawnWolfCountdown = -1.0f;
 
+    /// <summary>
+    /// A click and an escape release, latched in Update until the next physics step.
+    /// </summary>
+    private bool m_bClicked;
+    private bool m_bEscapeReleased;
+
 
     public bool AllowControl = true;
  
@@ -34,10 +40,18 @@ public class PlayerControl : MonoBehaviour {
 		GameObject.Find("Music").audio.PlayOneShot(SnedigMusik);
 	}
 
+    // Button-down and key-up hold for one rendered frame only, and a frame may run no physics step.
+    void Update()
+    {
+        if (Input.GetButtonDown("Movement"))
+            m_bClicked = true;
+        if (Input.GetKeyUp("escape"))
+            m_bEscapeReleased = true;
+    }
+
     void FixedUpdate()
     {
-        // Polled in FixedUpdate, so a key release between physics steps can be missed.
-        if(Input.GetKeyUp("escape"))
+        if(m_bEscapeReleased)
         {
             Application.LoadLevel("menu");
         }
@@ -65,7 +79,9 @@ public class PlayerControl : MonoBehaviour {
         }
 
         // A click first tries to strike a sheep or wolf within HitWolfRadius of the player.
-        if (AllowControl && Input.GetButtonDown("Movement"))
+        bool bClicked = m_bClicked;
+        m_bClicked = false;
+        if (AllowControl && bClicked)
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;

@@ -55,17 +55,21 @@ namespace UnityEngine
                 s_Scene.Remove(go);
         }
 
-        public static void Frame()
+        // A frame rendered faster than the physics rate runs no fixed step; a slower one, several.
+        public static void Frame(int fixedSteps = 1)
         {
             foreach (var behaviour in Components<MonoBehaviour>().Where(b => !b.m_Started))
             {
                 behaviour.m_Started = true;
                 Send(behaviour, "Start");
             }
-            Broadcast("FixedUpdate");
-            foreach (var body in Components<Rigidbody>())
-                body.Step();
-            Contacts();
+            for (int i = 0; i < fixedSteps; i++)
+            {
+                Broadcast("FixedUpdate");
+                foreach (var body in Components<Rigidbody>())
+                    body.Step();
+                Contacts();
+            }
             Broadcast("Update");
             Gui.Clear();
             Broadcast("OnGUI");
