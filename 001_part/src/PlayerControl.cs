@@ -68,8 +68,7 @@ public class PlayerControl : MonoBehaviour {
                 if (sheepsGO)
                 {
                     GameObject newSheep = Instantiate(SheepObj, Vector3.zero, Quaternion.identity) as GameObject;
-                    SheepControl SC = newSheep.GetComponent<SheepControl>();
-                    SC.wolf = true;
+                    newSheep.GetComponent<SheepControl>().wolf = true;
 					GameObject.Find("Music").audio.Stop();
 					GameObject.Find("Music").audio.PlayOneShot(SnedigMusik);
                 }
@@ -88,12 +87,12 @@ public class PlayerControl : MonoBehaviour {
             
             if(Physics.Raycast(ray, out hit, 512.0f ))
             {
-                var asd = ray.GetPoint(hit.distance);
-                SheepControl sc = (SheepControl)hit.collider.GetComponent<SheepControl>();
+                var hitPoint = ray.GetPoint(hit.distance);
+                SheepControl sc = hit.collider.GetComponent<SheepControl>();
                 if (sc)
                 {
                    
-                    var Dist = (asd - transform.position);
+                    var Dist = (hitPoint - transform.position);
                     if(Dist.magnitude < HitWolfRadius)
                     {
                       if (sc.wolf)
@@ -107,7 +106,7 @@ public class PlayerControl : MonoBehaviour {
                       {
                           audio.PlayOneShot(HitSheep);
                       }
-                      Instantiate(HitWolfEffect, asd + Vector3.up*1.0f, Quaternion.identity);
+                      Instantiate(HitWolfEffect, hitPoint + Vector3.up*1.0f, Quaternion.identity);
                       Destroy(sc.gameObject);
                       // Returning stops this click from also steering the player toward the struck
                       // spot.
@@ -123,8 +122,7 @@ public class PlayerControl : MonoBehaviour {
             RaycastHit hit;
             if (Physics.Raycast(ray, out hit, 256.0f))
             {
-                var NewTargetPos = ray.GetPoint(hit.distance);
-                targetPos = NewTargetPos;
+                targetPos = ray.GetPoint(hit.distance);
                 Vector3 targetDir = targetPos - transform.rigidbody.transform.position;
                 // Steering stays in the horizontal plane.
                 targetDir.y = 0;
