@@ -69,10 +69,10 @@ public class SheepControl : MonoBehaviour
             // no other sheep is farther.
             if (go == this)
                 continue;
-            float diss = (go.transform.position - transform.position).magnitude;
-            if (diss > LargestDist)
+            float distance = (go.transform.position - transform.position).magnitude;
+            if (distance > LargestDist)
             {
-                LargestDist = diss;
+                LargestDist = distance;
                 ReturnSheep = go;
             }
         }
@@ -121,8 +121,8 @@ public class SheepControl : MonoBehaviour
             // at 300 if not already reset on arrival.
             if (wolfTimer > 170 && wolfTimer < 200)
             {
-                float newSclae = Mathf.Sin((float)wolfTimer) * 0.1f + 1.1f;
-                this.transform.localScale = new Vector3(newSclae, 1, newSclae);
+                float newScale = Mathf.Sin(wolfTimer) * 0.1f + 1.1f;
+                this.transform.localScale = new Vector3(newScale, 1, newScale);
             }
             else if (wolfTimer == 200)
             {
@@ -130,7 +130,7 @@ public class SheepControl : MonoBehaviour
                 WolfGfx.active = true;
                 SheepGfx.active = false;
                 this.audio.PlayOneShot(AttackingWolfSound);
-                // Find a new target target.
+                // Find a new target.
                 huntedSheep = FindFarthestSheep();
                 if (huntedSheep != null)
                     targetPos = huntedSheep.transform.position;
@@ -164,9 +164,8 @@ public class SheepControl : MonoBehaviour
             {
                 if (huntedSheep != null)
                 {
-                    Vector3 distskdnlsa = huntedSheep.transform.position - transform.position;
-                    float diss = distskdnlsa.magnitude;
-                    if (diss < 3.0f)
+                    float distance = (huntedSheep.transform.position - transform.position).magnitude;
+                    if (distance < 3.0f)
                     {
                         Instantiate(EatSheepEffect, huntedSheep.transform.position + Vector3.up * 1.0f, Quaternion.identity);
 						this.audio.PlayOneShot(EatSheepSound);
@@ -180,7 +179,7 @@ public class SheepControl : MonoBehaviour
                 runToTargetAsWolf = false;
                 wolfTimer = 0;
             }
-            rigidbody.velocity = new Vector3(0, 0, 0);
+            rigidbody.velocity = Vector3.zero;
         }
 
         Dist.y = 0.0f;
