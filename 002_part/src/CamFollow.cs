@@ -3,8 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public partial class CamFollow : MonoBehaviour {
 	public GameObject Target;
-	public double Distance;
-	public double Speed;
+	public float Distance;
+	public float Speed;
 	
 	public void Start () {
 
@@ -14,11 +14,10 @@ public partial class CamFollow : MonoBehaviour {
 		// Points backward along the camera's own facing, so the offset follows camera rotation,
 		// not the target's.
 		Vector3 dir = transform.rotation * new Vector3(0, 0, -1);
-		double distance = Distance;
-		Vector3 targetPos = Target.transform.position + dir * (float)distance;
+		Vector3 targetPos = Target.transform.position + dir * Distance;
 		Vector3 delta = targetPos - transform.position;
 		// Moves a fraction Speed*deltaTime of the gap each frame, so approach eases out; above 1
 		// it overshoots.
-		transform.position = transform.position + delta * (float)Speed * Time.deltaTime;
+		transform.position = transform.position + delta * Speed * Time.deltaTime;
 	}
 }
